@@ -28,7 +28,7 @@ internal sealed class BountyDisplayLink : IDisposable
             {
                 PhotonNetwork.LocalPlayer.SetCustomProperties(new Hashtable { [BountySnapshot.Property] = encoded });
                 // Counts the UTF-8 payload plus a fixed 32.
-                Nightmare.REPO.Core.CoreTraffic.Record("Bounty-Overlay", encoded is null ? 32 : System.Text.Encoding.UTF8.GetByteCount(encoded) + 32);
+                CoreTraffic.Record("Bounty-Overlay", encoded is null ? 32 : System.Text.Encoding.UTF8.GetByteCount(encoded) + 32);
                 published = encoded;
                 wrote = true;
             }
