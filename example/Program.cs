@@ -7,7 +7,6 @@ using Nightmare.REPO.Core;
 using Photon.Pun;
 using Photon.Realtime;
 using TMPro;
-using UnityEngine;
 
 if (args.Length > 0) CoreApi.Language = args[0];
 Player host = new(), guest = new();
